@@ -202,8 +202,8 @@ namespace PdfSplitAndMergeWPF.BL
             }
             catch (Exception e)
             {
-                NLogger.Instance.Log("An error occured: " + e.Message, LogType.ERROR);
-                NLogger.Instance.Log(e.StackTrace, LogType.TRACE);
+                NLogger.Instance.Log("An error occured: " + e.Message, LogType.Error);
+                NLogger.Instance.Log(e.StackTrace, LogType.Trace);
                 MessageBox.Show(PdfSplitAndMergeWPF.Resources.Strings.ErrorOccured + ": " + e.Message, PdfSplitAndMergeWPF.Resources.Strings.Error, MessageBoxButton.OK, MessageBoxImage.Error);
                 return null;
             }
@@ -221,8 +221,8 @@ namespace PdfSplitAndMergeWPF.BL
             }
             catch (Exception ex)
             {
-                NLogger.Instance.Log("An error occured: " + ex.Message, LogType.ERROR);
-                NLogger.Instance.Log(ex.StackTrace, LogType.TRACE);
+                NLogger.Instance.Log("An error occured: " + ex.Message, LogType.Error);
+                NLogger.Instance.Log(ex.StackTrace, LogType.Trace);
                 MessageBox.Show(PdfSplitAndMergeWPF.Resources.Strings.ErrorOccured + ": " + ex.Message, PdfSplitAndMergeWPF.Resources.Strings.Error, MessageBoxButton.OK, MessageBoxImage.Error);
             }
         }
@@ -252,8 +252,8 @@ namespace PdfSplitAndMergeWPF.BL
             }
             catch (Exception ex)
             {
-                NLogger.Instance.Log("An error occured: " + ex.Message, LogType.ERROR);
-                NLogger.Instance.Log(ex.StackTrace, LogType.TRACE);
+                NLogger.Instance.Log("An error occured: " + ex.Message, LogType.Error);
+                NLogger.Instance.Log(ex.StackTrace, LogType.Trace);
                 MessageBox.Show(PdfSplitAndMergeWPF.Resources.Strings.ErrorOccured + ": " + ex.Message, PdfSplitAndMergeWPF.Resources.Strings.Error, MessageBoxButton.OK, MessageBoxImage.Error);
             }
         }
@@ -367,8 +367,6 @@ namespace PdfSplitAndMergeWPF.BL
 
         public bool? ProcessImage(int width, int height, ImageModel source, string destFilename, FREE_IMAGE_FORMAT imageFormat, int quality, FREE_IMAGE_FILTER filter, bool keepExifData)
         {
-            bool? result = true;
-
             // Width over height of the original; for 4000x3000 it is 1.333, so a requested height
             // of 600 gives width 800. Integer casts truncate.
             double ratio = (double)source.ImageSize.Width / source.ImageSize.Height;
@@ -563,9 +561,8 @@ namespace PdfSplitAndMergeWPF.BL
                 FreeImage.Unload(dib);
             }
             dib.SetNull();
-            // The result is true whenever saving was tried, even when Save returned false; only
-            // the prompt sets false or null.
-            return result;
+            // True only when the file was saved; the prompt returns false or null before this.
+            return ret;
         }
 
         /// <summary>

@@ -28,6 +28,7 @@ namespace PdfSplitAndMergeWPF.View
 
         private void listView1_MouseDoubleClick(object sender, MouseButtonEventArgs e)
         {
+            mainWindowViewModel.OpenSelectedImage();
         }
 
         private void listView1_SelectionChanged(object sender, SelectionChangedEventArgs e)

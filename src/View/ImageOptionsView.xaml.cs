@@ -173,14 +173,17 @@ namespace PdfSplitAndMergeWPF.View
     }
     /// <summary>
     /// Inserts the placeholder into the TextBox that opened the context menu. Nested items such as
-    /// the Numbering entries have a MenuItem as Parent, not the ContextMenu, so nothing is inserted
-    /// for them here.
+    /// the Numbering entries have a MenuItem as Parent, so the ContextMenu is looked up above them.
     /// </summary>
     private static void InsertString(object sender, string stringToInsert)
     {
       if (sender is MenuItem)
       {
         MenuItem menuItem = sender as MenuItem;
+        while (menuItem.Parent is MenuItem)
+        {
+          menuItem = (MenuItem)menuItem.Parent;
+        }
         if (menuItem.Parent is ContextMenu)
         {
           ContextMenu contextMenu = menuItem.Parent as ContextMenu;
@@ -229,9 +232,12 @@ namespace PdfSplitAndMergeWPF.View
 
     #region Watermark
 
+    /// <summary>
+    /// Runs before the preview command, so that a value still being typed reaches the view model.
+    /// </summary>
     private void buttonPreview2_Click(object sender, RoutedEventArgs e)
     {
-      
+      UpdateBindings();
     }
 
     private void CheckBox_Checked(object sender, RoutedEventArgs e)

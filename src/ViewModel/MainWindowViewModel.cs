@@ -1552,12 +1552,14 @@ namespace PdfSplitAndMergeWPF.ViewModel
         /// </summary>
         internal void SelectNext()
         {
-            // If the index is -1, this selects the first image and clears IsSelected on
-            // Images[-1]. When ImagesSelectedIndex is -1 this throws.
+            // If the index is -1, this selects the first image.
             if (ImagesSelectedIndex < this.Images.Count - 1)
             {
                 int idx = this.ImagesSelectedIndex;
-                this.Images[idx].IsSelected = false;
+                if (idx >= 0)
+                {
+                    this.Images[idx].IsSelected = false;
+                }
                 this.Images[idx + 1].IsSelected = true;
                 this._imagesSelectedIndex = idx + 1;
             }
@@ -1585,7 +1587,11 @@ namespace PdfSplitAndMergeWPF.ViewModel
 
         internal void OpenSelectedImage()
         {
-            // This assumes ImagesSelectedIndex is in range; with no selection the indexer throws.
+            // With no selection nothing is opened.
+            if (ImagesSelectedIndex < 0)
+            {
+                return;
+            }
             string path = Images[ImagesSelectedIndex].ImageFileFullPath;
             if(File.Exists(path))
             {
