@@ -399,9 +399,9 @@ namespace PdfSplitAndMergeWPF.BL
                     height = (int)(source.ImageSize.Height * NewResolutionPercent * 0.01);
                 }
 
-                // The FIBITMAP returned by Rescale replaces dib, and the earlier bitmap is not
-                // unloaded here.
-                dib = FreeImage.Rescale(dib, width, height, filter);
+                // The FIBITMAP returned by Rescale replaces dib, and the earlier bitmap is
+                // unloaded.
+                dib = ReplaceBitmap(dib, FreeImage.Rescale(dib, width, height, filter));
             }
 
             // Rotation according to exif code
@@ -410,13 +410,13 @@ namespace PdfSplitAndMergeWPF.BL
                 switch (source.ImageRotation)
                 {
                     case Rotation.Rotate90:
-                        dib = FreeImage.Rotate(dib, -90);
+                        dib = ReplaceBitmap(dib, FreeImage.Rotate(dib, -90));
                         break;
                     case Rotation.Rotate180:
-                        dib = FreeImage.Rotate(dib, -180);
+                        dib = ReplaceBitmap(dib, FreeImage.Rotate(dib, -180));
                         break;
                     case Rotation.Rotate270:
-                        dib = FreeImage.Rotate(dib, -270);
+                        dib = ReplaceBitmap(dib, FreeImage.Rotate(dib, -270));
                         break;
                 }
             }
@@ -435,7 +435,7 @@ namespace PdfSplitAndMergeWPF.BL
             {
                 // Negated so a positive user angle turns clockwise. Any angle that is not a
                 // multiple of 90 enlarges the canvas.
-                dib = FreeImage.Rotate(dib, -RotationAngle);
+                dib = ReplaceBitmap(dib, FreeImage.Rotate(dib, -RotationAngle));
             }
 
 
@@ -497,10 +497,12 @@ namespace PdfSplitAndMergeWPF.BL
                 // No skips only this file; Cancel makes the result null, which stops Process.
                 if (askOverwriteExistingFile == MessageBoxResult.No)
                 {
+                    FreeImage.Unload(dib);
                     return false;
                 }
                 else if (askOverwriteExistingFile == MessageBoxResult.Cancel)
                 {
+                    FreeImage.Unload(dib);
                     return null;
                 }
                 else if (askOverwriteExistingFile != MessageBoxResult.Cancel)
@@ -521,7 +523,7 @@ namespace PdfSplitAndMergeWPF.BL
                     // JPEG cannot store alpha, so 32-bit images are reduced to 24 bits first.
                     if (FreeImage.GetBPP(dib) > 24)
                     {
-                        dib = FreeImage.ConvertTo24Bits(dib);
+                        dib = ReplaceBitmap(dib, FreeImage.ConvertTo24Bits(dib));
                     }
                     if (!keepExifData)
                     {
@@ -545,11 +547,11 @@ namespace PdfSplitAndMergeWPF.BL
                     // reduces the colours to 256.
                     if (FreeImage.GetBPP(dib) > 24)
                     {
-                        dib = FreeImage.ConvertTo24Bits(dib);
+                        dib = ReplaceBitmap(dib, FreeImage.ConvertTo24Bits(dib));
                     }
                     if (FreeImage.GetBPP(dib) > 8)
                     {
-                        dib = FreeImage.ColorQuantize(dib, FREE_IMAGE_QUANTIZE.FIQ_WUQUANT);
+                        dib = ReplaceBitmap(dib, FreeImage.ColorQuantize(dib, FREE_IMAGE_QUANTIZE.FIQ_WUQUANT));
                     }
                     ret = FreeImage.Save(imageFormat, dib, destFilename, FREE_IMAGE_SAVE_FLAGS.DEFAULT);
                     break;
@@ -603,6 +605,7 @@ namespace PdfSplitAndMergeWPF.BL
             TextRenderer.CreateImageFile(tmpText, pngText);
 
             dib = ProcessApplyWatermark(dib, pngText, TextHorizontalAlignment, TextVerticalAlignment, false, TextManualOffsetX, TextManualOffsetY, TextOpacity);
+            File.Delete(pngText);
 
 
             return dib;
@@ -632,7 +635,7 @@ namespace PdfSplitAndMergeWPF.BL
             // transparent padding.
             if (watermarkBpp != 32)
             {
-                watermark = FreeImage.ConvertTo32Bits(watermark);
+                watermark = ReplaceBitmap(watermark, FreeImage.ConvertTo32Bits(watermark));
             }
 
             // check because default value: 100
@@ -654,7 +657,7 @@ namespace PdfSplitAndMergeWPF.BL
             {
                 int newWatermarkWidth = (int)(FreeImage.GetWidth(watermark) * watermarkSize * 0.01);
                 int newWatermarkHeight = (int)(FreeImage.GetHeight(watermark) * watermarkSize * 0.01);
-                watermark = FreeImage.Rescale(watermark, newWatermarkWidth, newWatermarkHeight, FREE_IMAGE_FILTER.FILTER_BICUBIC);
+                watermark = ReplaceBitmap(watermark, FreeImage.Rescale(watermark, newWatermarkWidth, newWatermarkHeight, FREE_IMAGE_FILTER.FILTER_BICUBIC));
             }
 
 
@@ -724,14 +727,14 @@ namespace PdfSplitAndMergeWPF.BL
             padding_left += manualOffsetX;
             if (padding_left < 0)
             {
-                watermark = FreeImage.Copy(watermark, System.Math.Abs(padding_left), watermarkHeight, watermarkWidth, 0);
+                watermark = ReplaceBitmap(watermark, FreeImage.Copy(watermark, System.Math.Abs(padding_left), watermarkHeight, watermarkWidth, 0));
                 padding_left = 0;
             }
 
             padding_right -= manualOffsetX;
             if (padding_right < 0)
             {
-                watermark = FreeImage.Copy(watermark, 0, watermarkHeight, watermarkWidth - System.Math.Abs(padding_right), 0);
+                watermark = ReplaceBitmap(watermark, FreeImage.Copy(watermark, 0, watermarkHeight, watermarkWidth - System.Math.Abs(padding_right), 0));
                 padding_right = 0;
             }
 
@@ -768,14 +771,14 @@ namespace PdfSplitAndMergeWPF.BL
             padding_bottom += manualOffsetY;
             if (padding_bottom < 0)
             {
-                watermark = FreeImage.Copy(watermark, 0, watermarkHeight - System.Math.Abs(padding_bottom), watermarkWidth, 0);
+                watermark = ReplaceBitmap(watermark, FreeImage.Copy(watermark, 0, watermarkHeight - System.Math.Abs(padding_bottom), watermarkWidth, 0));
                 padding_bottom = 0;
             }
 
             padding_top -= manualOffsetY;
             if (padding_top < 0)
             {
-                watermark = FreeImage.Copy(watermark, 0, System.Math.Abs(padding_top), watermarkWidth, watermarkHeight);
+                watermark = ReplaceBitmap(watermark, FreeImage.Copy(watermark, 0, System.Math.Abs(padding_top), watermarkWidth, watermarkHeight));
                 padding_top = 0;
             }
 
@@ -785,9 +788,9 @@ namespace PdfSplitAndMergeWPF.BL
             // Apply Alignment and manual offset
             var enlargeColor = new RGBQUAD(System.Drawing.Color.FromArgb(0, 0, 0, 0));
             // Transparent black padding places the watermark inside a canvas the size of dib.
-            watermark = FreeImage.EnlargeCanvas<RGBQUAD>(watermark, padding_left, padding_top, padding_right,
+            watermark = ReplaceBitmap(watermark, FreeImage.EnlargeCanvas<RGBQUAD>(watermark, padding_left, padding_top, padding_right,
                                                          padding_bottom, enlargeColor,
-                                                         FREE_IMAGE_COLOR_OPTIONS.FICO_RGBA);
+                                                         FREE_IMAGE_COLOR_OPTIONS.FICO_RGBA));
 
             // Mark enlarged background as transparent
             FreeImage.SetTransparent(watermark, true);
@@ -804,18 +807,18 @@ namespace PdfSplitAndMergeWPF.BL
                 // Resize Wartermark
                 if (watermarkWidth != dibWidth || watermarkHeight != dibHeight)
                 {
-                    watermark = FreeImage.Rescale(watermark, dibWidth, dibHeight, FREE_IMAGE_FILTER.FILTER_BICUBIC);
+                    watermark = ReplaceBitmap(watermark, FreeImage.Rescale(watermark, dibWidth, dibHeight, FREE_IMAGE_FILTER.FILTER_BICUBIC));
                 }
 
                 // Composite with dib as background expects a 24-bit background, so 32-bit images
                 // lose their alpha here.
                 if (FreeImage.GetBPP(dib) == 32)
                 {
-                    dib = FreeImage.ConvertTo24Bits(dib);
+                    dib = ReplaceBitmap(dib, FreeImage.ConvertTo24Bits(dib));
                 }
 
                 // Compose final Image
-                dib = FreeImage.Composite(watermark, false, null, dib);
+                dib = ReplaceBitmap(dib, FreeImage.Composite(watermark, false, null, dib));
             }
 
             if (!watermark.IsNull)
@@ -829,8 +832,17 @@ namespace PdfSplitAndMergeWPF.BL
 
 
         /// <summary>
+        /// Unloads a bitmap that a FreeImage call has replaced by the bitmap it returned.
+        /// </summary>
+        private static FIBITMAP ReplaceBitmap(FIBITMAP replaced, FIBITMAP result)
+        {
+            FreeImage.Unload(replaced);
+            return result;
+        }
+
+        /// <summary>
         /// Scales down proportionally to fit inside destWidth by destHeight. Returns the same
-        /// bitmap if it already fits.
+        /// bitmap if it already fits; otherwise the given bitmap is unloaded.
         /// </summary>
         public static FIBITMAP FitWatermarkIntoDestination(FIBITMAP watermark, int destWidth, int destHeight)
         {
@@ -843,7 +855,7 @@ namespace PdfSplitAndMergeWPF.BL
             }
 
             var size = GeometricAlgorithms.EquallyTransformLargerRectIntoSmallerRect(new System.Drawing.Size(destWidth, destHeight), new System.Drawing.Size(watermarkWidth, watermarkHeight));
-            watermark = FreeImage.Rescale(watermark, size.Width, size.Height, FREE_IMAGE_FILTER.FILTER_BICUBIC);
+            watermark = ReplaceBitmap(watermark, FreeImage.Rescale(watermark, size.Width, size.Height, FREE_IMAGE_FILTER.FILTER_BICUBIC));
             return watermark;
         }
 

@@ -32,10 +32,11 @@ namespace PdfSplitAndMergeWPF.Misc
                 int widthDiff = watermarkWidth - destWidth;
                 int heightDiff = watermarkHeight - destHeight;
 
-                // The side that overshoots more is pinned to the destination, and the other side
-                // follows the aspect ratio. Example: dest 100x100, watermark 400x200: widthDiff
-                // 300 > heightDiff 100, so width 100 and height 100 / 2.0 = 50.
-                if (widthDiff > heightDiff)
+                // The side that overshoots more in proportion to the destination is pinned to it,
+                // and the other side follows the aspect ratio. Example: dest 100x100, watermark
+                // 400x200: widthDiff 300 / 100 > heightDiff 100 / 100, so width 100 and height
+                // 100 / 2.0 = 50.
+                if ((double)widthDiff / destWidth > (double)heightDiff / destHeight)
                 {
                     newWidth = destWidth;
                     newHeight = (int)(newWidth / aspect);
@@ -79,7 +80,7 @@ namespace PdfSplitAndMergeWPF.Misc
                 int widthDiff = watermark.Width - dest.Width;
                 int heightDiff = watermark.Height - dest.Height;
 
-                if (widthDiff > heightDiff)
+                if ((double)widthDiff / dest.Width > (double)heightDiff / dest.Height)
                 {
                     newSize.Width = dest.Width;
                     // The int cast truncates: width 100 with aspect 3.0 gives height 33.

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using PdfSplitAndMergeWPF.Resources;
 
 namespace PdfSplitAndMergeWPF.Misc
@@ -23,9 +24,10 @@ namespace PdfSplitAndMergeWPF.Misc
                 // therefore replaced by the later steps, e.g. a base name containing "{n}"
                 // receives the counter.
                 destinationFilename = destinationFilename.Replace(Definitions.FilenamePlaceholder, baseFilename);
-                // Both dates use the current culture's formats and the time of this call.
-                destinationFilename = destinationFilename.Replace(Definitions.CurrentDate, DateTime.Now.ToShortDateString());
-                destinationFilename = destinationFilename.Replace(Definitions.CurrentDateLong, DateTime.Now.ToLongDateString());
+                // Both dates use the current culture's formats and the time of this call; characters
+                // that a file name cannot hold, such as the slash of "12/18/2026", become "-".
+                destinationFilename = destinationFilename.Replace(Definitions.CurrentDate, string.Join("-", DateTime.Now.ToShortDateString().Split(Path.GetInvalidFileNameChars())));
+                destinationFilename = destinationFilename.Replace(Definitions.CurrentDateLong, string.Join("-", DateTime.Now.ToLongDateString().Split(Path.GetInvalidFileNameChars())));
 
                 // Each counter width has its own braced token, so "{n}" never matches inside
                 // "{nn}" and the order of these steps does not matter. Padding adds zeros but

@@ -1,4 +1,6 @@
 using System.Drawing;
+using System.Globalization;
+using System.IO;
 using FreeImageAPI;
 using ImageToPDFLib;
 using PdfSplitAndMergeWPF.Converter.BLConverter;
@@ -20,6 +22,17 @@ namespace IxtaNor.Tests
             Assert.Equal("holiday_007.png", RenameHelper.GenerateDestinationFilename("holiday", ".png", "{filename}_{nnn}", 7));
             Assert.Equal("holiday_1234.png", RenameHelper.GenerateDestinationFilename("holiday", ".png", "{filename}_{nn}", 1234));
             Assert.Equal("holiday.jpg", RenameHelper.GenerateDestinationFilename("holiday", ".jpg", null, 3));
+
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            try
+            {
+                CultureInfo.CurrentCulture = new CultureInfo("en-US");
+                Assert.Equal(-1, RenameHelper.GenerateDestinationFilename("holiday", ".jpg", "{filename}_{current_date}", 1).IndexOfAny(Path.GetInvalidFileNameChars()));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]
@@ -29,6 +42,8 @@ namespace IxtaNor.Tests
             Assert.Equal(new Size(100, 50), GeometricAlgorithms.EquallyTransformLargerRectIntoSmallerRect(image, new Size(400, 200)));
             Assert.Equal(new Size(100, 40), GeometricAlgorithms.EquallyTransformLargerRectIntoSmallerRect(image, new Size(250, 100)));
             Assert.Equal(new Size(30, 60), GeometricAlgorithms.EquallyTransformLargerRectIntoSmallerRect(image, new Size(30, 60)));
+            // Height overshoots by more pixels, but width by more in proportion, so width is pinned.
+            Assert.Equal(new Size(50, 144), GeometricAlgorithms.EquallyTransformLargerRectIntoSmallerRect(new Size(50, 200), new Size(90, 260)));
         }
 
         [Fact]
