@@ -161,11 +161,18 @@ namespace PdfSplitAndMergeWPF.ViewModel
             }
 
             // A stored non-empty path is used even when it no longer exists. The folder is
-            // recreated here, and an error from CreateDirectory is not caught.
+            // recreated here; when its drive is gone or it may not be written, the path is kept.
             DestinationPath = settings.DestinationPath;
             if (!Directory.Exists(DestinationPath))
             {
-                Directory.CreateDirectory(DestinationPath);
+                try
+                {
+                    Directory.CreateDirectory(DestinationPath);
+                }
+                catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
+                {
+                    // The DestinationPath getter has already logged and shown this error.
+                }
             }
         }
 
@@ -864,9 +871,13 @@ namespace PdfSplitAndMergeWPF.ViewModel
                 }
                 catch (NotSupportedException)
                 {
-                    // Only NotSupportedException is handled. The BitmapImage is still returned
-                    // after the warning.
+                    // The BitmapImage is still returned after the warning.
                     MessageBox.Show("File format of " + WatermarkImage + " is not supported", "Information", MessageBoxButton.OK, MessageBoxImage.Warning);
+                }
+                catch (Exception e) when (e is ArgumentNullException || e is UriFormatException || e is IOException)
+                {
+                    // No watermark image is chosen yet, or its file is gone: nothing is shown.
+                    myBitmapImage = null;
                 }
                 return myBitmapImage;
             }

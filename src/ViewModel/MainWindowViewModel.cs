@@ -58,6 +58,7 @@ namespace PdfSplitAndMergeWPF.ViewModel
         private RelayCommand _commandShowPreview;
         private bool isShowPreview;
         private ImageModel preview;
+        private System.Windows.Threading.DispatcherTimer previewTimer;
         private ZoomControlModes _selectedImageZoomControlMode;
         public ImageOptionsViewModel ImageOptionsViewModel { get; set; }
 
@@ -816,7 +817,16 @@ namespace PdfSplitAndMergeWPF.ViewModel
             // it.
             if (!Directory.Exists(this.ImageOptionsViewModel.DestinationPath))
             {
-                Directory.CreateDirectory(this.ImageOptionsViewModel.DestinationPath);
+                try
+                {
+                    Directory.CreateDirectory(this.ImageOptionsViewModel.DestinationPath);
+                }
+                catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
+                {
+                    // The DestinationPath getter has already logged and shown this error, and
+                    // nothing can be written there.
+                    return;
+                }
             }
 
             // Text is only applied when text is enabled and the formatted text is non-empty.
@@ -1111,12 +1121,14 @@ namespace PdfSplitAndMergeWPF.ViewModel
                             Images.Remove(page);
                         }
                         // After removal the same index now points at the following image, so that
-                        // image becomes selected. If the last image was removed, the new last
-                        // image is selected instead, and if the list is empty the selection
-                        // becomes -1.
+                        // image becomes selected; the stored index is cleared first, so that the
+                        // setter does not take it for the current selection. If the last image
+                        // was removed, the new last image is selected instead, and if the list is
+                        // empty the selection becomes -1.
                         if (idx < Images.Count)
                         {
                             // select idx
+                            this._imagesSelectedIndex = -1;
                             this.ImagesSelectedIndex = idx;
                         }
                         else if (Images.Count > 0)
@@ -1495,19 +1507,23 @@ namespace PdfSplitAndMergeWPF.ViewModel
                     // A multi-page TIFF adds one model per page. Each page ends up selected, but
                     // the last-page index wins the selection.
                     System.Drawing.Bitmap tif = new System.Drawing.Bitmap(filename);
-
-                    int count = tif.GetFrameCount(System.Drawing.Imaging.FrameDimension.Page);
-                    for (int idx = 0; idx < count; idx++)
+                    try
                     {
-                        TiffImageModel TiffMImageage = new TiffImageModel(filename, idx, count);
-                        TiffMImageage.IsSelected = true;
-                        this.Images.Add(TiffMImageage);
-                        this.ImagesSelectedIndex = this.Images.Count - 1;
+                        int count = tif.GetFrameCount(System.Drawing.Imaging.FrameDimension.Page);
+                        for (int idx = 0; idx < count; idx++)
+                        {
+                            TiffImageModel TiffMImageage = new TiffImageModel(filename, idx, count);
+                            TiffMImageage.IsSelected = true;
+                            this.Images.Add(TiffMImageage);
+                            this.ImagesSelectedIndex = this.Images.Count - 1;
+                        }
                     }
-
-                    // The bitmap is only used to count the frames and is disposed once the pages
-                    // are added.
-                    tif.Dispose();
+                    finally
+                    {
+                        // The bitmap is only used to count the frames and is disposed once the
+                        // pages are added, or when a page fails.
+                        tif.Dispose();
+                    }
                 }
                 else
                 { 
@@ -1748,19 +1764,24 @@ namespace PdfSplitAndMergeWPF.ViewModel
                         this.NotifyPropertyChanged("SelectedImage");
                         this.NotifyPropertyChanged("CanShowPreview");
 
-                        // hide preview after X seconds
-                        System.Timers.Timer timer = new System.Timers.Timer();
-                        timer.Interval = 5000;
-                        timer.Elapsed += new System.Timers.ElapsedEventHandler(timer_Elapsed);
-                        timer.Start();
+                        // hide preview after X seconds; the timer of an earlier preview is stopped,
+                        // so it cannot hide this one early.
+                        if (previewTimer != null)
+                        {
+                            previewTimer.Stop();
+                        }
+                        previewTimer = new System.Windows.Threading.DispatcherTimer();
+                        previewTimer.Interval = TimeSpan.FromMilliseconds(5000);
+                        previewTimer.Tick += new EventHandler(timer_Elapsed);
+                        previewTimer.Start();
                     }
                 }
             }                        
         }
 
-        void timer_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
+        void timer_Elapsed(object sender, EventArgs e)
         {
-            System.Timers.Timer timer = (System.Timers.Timer)sender;
+            System.Windows.Threading.DispatcherTimer timer = (System.Windows.Threading.DispatcherTimer)sender;
             timer.Stop();
             HidePreview();
         }
