@@ -13,7 +13,7 @@ namespace PdfSplitAndMergeWPF.Util
         public static string GetApplicationDataPath()
         {
             string path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData),
-                Path.Combine("Rallavex Software", Strings2.ApplicationName));
+                Path.Combine("Rallavex Software", Strings.ApplicationName));
 
             if (!Directory.Exists(path))
             {

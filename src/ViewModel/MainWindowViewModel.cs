@@ -137,7 +137,7 @@ namespace PdfSplitAndMergeWPF.ViewModel
 
         private void Init()
         {
-            this.MainWindowTitle = Resources.Strings2.ApplicationName;
+            this.MainWindowTitle = Resources.Strings.ApplicationName;
             this.ParentHandle = new IntPtr(0);
             this.Images = new SafeObservable<ImageModel>();
 

@@ -59,7 +59,7 @@ namespace PDFSPplitAndMergeWPF.Misc
         public void ShowBalloonTip(string message, BalloonIcon balloonIcon = BalloonIcon.Info)
         {
             // The title is always the application name.
-            string title = Strings2.ApplicationName;
+            string title = Strings.ApplicationName;
 
             if (notifyIcon != null)
             {

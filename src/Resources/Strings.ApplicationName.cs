@@ -1,6 +1,6 @@
 namespace PdfSplitAndMergeWPF.Resources
 {
-    public class Strings2
+    public partial class Strings
     {
         public static string ApplicationName = "IxtaNor";
     }
