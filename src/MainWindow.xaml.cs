@@ -1,7 +1,6 @@
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Input;
-using PDFSPplitAndMergeWPF.Misc;
 using PdfSplitAndMergeWPF.Misc;
 using PdfSplitAndMergeWPF.ViewModel;
 

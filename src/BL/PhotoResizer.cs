@@ -9,7 +9,6 @@ using FreeImageAPI;
 using ImageToPDFLib;
 using ImageToPDFLib.Dialog;
 using ImageToPDFLib.Model;
-using PDFSPplitAndMergeWPF.Misc;
 using PdfSplitAndMergeWPF.Converter.BLConverter;
 using PdfSplitAndMergeWPF.Misc;
 using PdfSplitAndMergeWPF.Resources;

@@ -2,7 +2,7 @@ using Hardcodet.Wpf.TaskbarNotification;
 using PdfSplitAndMergeWPF.Resources;
 using System.Windows.Controls;
 
-namespace PDFSPplitAndMergeWPF.Misc
+namespace PdfSplitAndMergeWPF.Misc
 {
     /// <summary>
     /// Single shared helper that routes messages to the tray balloon and the status bar. Nothing is
