@@ -163,9 +163,9 @@ namespace PdfSplitAndMergeWPF.BL
                 OverwriteExistingFiles = overwriteExistingFiles;
                 ImageFileFormat = imageFileFormat;
 
-                bool bPlayProgressSound = true;
+                bool showProgressDialog = true;
 
-                if (bPlayProgressSound)
+                if (showProgressDialog)
                 {
                     progressDialog =
                         new ProgressDialog(
@@ -282,8 +282,8 @@ namespace PdfSplitAndMergeWPF.BL
         /// </summary>
         public void Process(SafeObservable<ImageModel> images, string destinationPath)
         {
-            Stopwatch s = new Stopwatch();
-            s.Start();
+            Stopwatch stopwatch = new Stopwatch();
+            stopwatch.Start();
 
             int imageCounter = 0;
 
@@ -360,8 +360,8 @@ namespace PdfSplitAndMergeWPF.BL
                 }
             }
 
-            s.Stop();
-            Console.WriteLine("Process took " + (s.ElapsedMilliseconds/1000.0) + "s");
+            stopwatch.Stop();
+            Console.WriteLine("Process took " + (stopwatch.ElapsedMilliseconds/1000.0) + "s");
         }
 
         public bool? ProcessImage(int width, int height, ImageModel source, string destFilename, FREE_IMAGE_FORMAT imageFormat, int quality, FREE_IMAGE_FILTER filter, bool keepExifData)
@@ -439,8 +439,8 @@ namespace PdfSplitAndMergeWPF.BL
 
 
             // ALTER IMAGE Parameters
-            bool normalize = false;
-            FreeImage.AdjustColors(dib, Brightness, Contrast, Gamma, normalize);
+            bool invert = false;
+            FreeImage.AdjustColors(dib, Brightness, Contrast, Gamma, invert);
 
             // Watermark image on top of dib
             if (ApplyWatermark)
@@ -679,15 +679,15 @@ namespace PdfSplitAndMergeWPF.BL
             }
 
             // Prevent negative numbers
-            int differenceHeight = dibWidth - watermarkWidth;
-            if (differenceHeight < 0)
-            {
-                differenceHeight = 0;
-            }
-            int differenceWidth = dibHeight - watermarkHeight;
+            int differenceWidth = dibWidth - watermarkWidth;
             if (differenceWidth < 0)
             {
                 differenceWidth = 0;
+            }
+            int differenceHeight = dibHeight - watermarkHeight;
+            if (differenceHeight < 0)
+            {
+                differenceHeight = 0;
             }
 
 
@@ -702,17 +702,17 @@ namespace PdfSplitAndMergeWPF.BL
             {
                 case HorizontalAlignment.Center:
                     // Image should be aligned center (horiztonal)
-                    padding_left = (int)(differenceHeight * 0.5);
-                    padding_right = (int)(differenceHeight * 0.5);
+                    padding_left = (int)(differenceWidth * 0.5);
+                    padding_right = (int)(differenceWidth * 0.5);
                     break;
                 case HorizontalAlignment.Left:
                     // Image should be pushed to left and padded to right
                     padding_left = 0;
-                    padding_right = differenceHeight;
+                    padding_right = differenceWidth;
                     break;
                 case HorizontalAlignment.Right:
                     // Image should be pushed to right and padded to left
-                    padding_left = differenceHeight;
+                    padding_left = differenceWidth;
                     padding_right = 0;
                     break;
                 case HorizontalAlignment.Stretch:
@@ -741,13 +741,13 @@ namespace PdfSplitAndMergeWPF.BL
             {
                 case VerticalAlignment.Bottom:
                     // Image should be pushed down and padded top
-                    padding_top = differenceWidth;
+                    padding_top = differenceHeight;
                     padding_bottom = 0;
                     break;
                 case VerticalAlignment.Center:
                     // Image should be aligned center vertical
-                    padding_top = (int)(differenceWidth * 0.5);
-                    padding_bottom = (int)(differenceWidth * 0.5);
+                    padding_top = (int)(differenceHeight * 0.5);
+                    padding_bottom = (int)(differenceHeight * 0.5);
                     break;
                 case VerticalAlignment.Stretch:
                     // Image should be stretched (nothing to do, as the image is scaled to match background size)
@@ -757,7 +757,7 @@ namespace PdfSplitAndMergeWPF.BL
                 case VerticalAlignment.Top:
                     // Image should be pushed top and padded bottom
                     padding_top = 0;
-                    padding_bottom = differenceWidth;
+                    padding_bottom = differenceHeight;
                     break;
             }
 

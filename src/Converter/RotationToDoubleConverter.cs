@@ -13,7 +13,7 @@ namespace PdfSplitAndMergeWPF.Converter
     {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            double value2 = 0;
+            double degrees = 0;
 
             try
             {
@@ -24,19 +24,19 @@ namespace PdfSplitAndMergeWPF.Converter
                 switch (rotation)
                 {
                     case Rotation.Rotate0:
-                        value2 = 0;
+                        degrees = 0;
                         break;
 
                     case Rotation.Rotate90:
-                        value2 = 90;
+                        degrees = 90;
                         break;
 
                     case Rotation.Rotate180:
-                        value2 = 180;
+                        degrees = 180;
                         break;
 
                     case Rotation.Rotate270:
-                        value2 = 270;
+                        degrees = 270;
                         break;
                 }
             }
@@ -45,7 +45,7 @@ namespace PdfSplitAndMergeWPF.Converter
             {
             }
 
-            return value2;
+            return degrees;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)

@@ -13,42 +13,42 @@ namespace PdfSplitAndMergeWPF.Converter
     {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            string value2 = null;
+            string label = null;
 
             try
             {
-                // If this cast throws, value2 is still null and null goes back to the binding.
+                // If this cast throws, label is still null and null goes back to the binding.
                 var rotation = (Rotation) value;
 
                 switch (rotation)
                 {
                     case Rotation.Rotate0:
-                        value2 = "0";
+                        label = "0";
                         break;
 
                     case Rotation.Rotate90:
-                        value2 = "90";
+                        label = "90";
                         break;
 
                     case Rotation.Rotate180:
-                        value2 = "180";
+                        label = "180";
                         break;
 
                     case Rotation.Rotate270:
-                        value2 = "270";
+                        label = "270";
                         break;
                 }
 
                 // Appended after the switch, so an undefined Rotation value yields just "°",
                 // because concatenating onto null gives an empty string.
-                value2 += "°";
+                label += "°";
             }
 
             catch (Exception ex)
             {
             }
 
-            return value2;
+            return label;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)

@@ -12,9 +12,9 @@ namespace PdfSplitAndMergeWPF.Model
         private FREE_IMAGE_FILTER _filter;
         private string _translation;
 
-        public FilterWithTranslation(FREE_IMAGE_FILTER imageFileFormat, string translation)
+        public FilterWithTranslation(FREE_IMAGE_FILTER filter, string translation)
         {
-            Filter = imageFileFormat;
+            Filter = filter;
             Translation = translation;
         }
 

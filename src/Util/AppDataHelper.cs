@@ -37,12 +37,12 @@ namespace PdfSplitAndMergeWPF.Util
 
         public static string GetDownloadPath()
         {
-            string tempPath = Path.Combine(GetApplicationDataPath(), "download");
-            if (!Directory.Exists(tempPath))
+            string downloadPath = Path.Combine(GetApplicationDataPath(), "download");
+            if (!Directory.Exists(downloadPath))
             {
-                Directory.CreateDirectory(tempPath);
+                Directory.CreateDirectory(downloadPath);
             }
-            return tempPath;
+            return downloadPath;
         }
     }
 }

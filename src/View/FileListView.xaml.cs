@@ -101,8 +101,8 @@ namespace PdfSplitAndMergeWPF.View
             mainWindowViewModel.UnselectAll();
 
 
-            GridViewColumnHeader obj = sender as GridViewColumnHeader;
-            string sortBy = obj.Tag as string;
+            GridViewColumnHeader header = sender as GridViewColumnHeader;
+            string sortBy = header.Tag as string;
 
             // removed the previous adorner from the selected column,
             // if we had previously selected it.
@@ -116,12 +116,12 @@ namespace PdfSplitAndMergeWPF.View
             ListSortDirection dir = ListSortDirection.Ascending;
 
             // otherwise, invertes the sort direction.
-            if (currentSortColumn == obj && currentAdorner.Direction == ListSortDirection.Ascending) {
+            if (currentSortColumn == header && currentAdorner.Direction == ListSortDirection.Ascending) {
                 dir = ListSortDirection.Descending;
             }
 
             // update the column and create the adorner.
-            currentSortColumn = obj;
+            currentSortColumn = header;
             currentAdorner = new SortAdorner(currentSortColumn, dir);
             currentAdorner.SnapsToDevicePixels = true;
 
@@ -131,18 +131,18 @@ namespace PdfSplitAndMergeWPF.View
             // Only the Filename, FileSize and Resolution tags sort; clicking Preview or Folder
             // still moves the arrow and clears the selection but leaves the order unchanged.
             if (sortBy.Equals("Filename", StringComparison.CurrentCultureIgnoreCase)) {
-                mainWindowViewModel.SortImagesBy((foo) => {
-                    return foo.Filename;
+                mainWindowViewModel.SortImagesBy((image) => {
+                    return image.Filename;
                 }, dir);
 
             } else if (sortBy.Equals("FileSize", StringComparison.CurrentCultureIgnoreCase)) {
-                mainWindowViewModel.SortImagesBy((foo) => {
-                    return foo.FileLength;
+                mainWindowViewModel.SortImagesBy((image) => {
+                    return image.FileLength;
                 }, dir);
 
             } else if (sortBy.Equals("Resolution", StringComparison.CurrentCultureIgnoreCase)) {
-                mainWindowViewModel.SortImagesBy((foo) => {
-                    return foo.PixelCount;
+                mainWindowViewModel.SortImagesBy((image) => {
+                    return image.PixelCount;
                 }, dir);
 
             }

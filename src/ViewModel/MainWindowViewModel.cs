@@ -950,8 +950,8 @@ namespace PdfSplitAndMergeWPF.ViewModel
                 {
                     if (Clipboard.ContainsFileDropList())
                     {
-                        string[] dataObject = (string[])Clipboard.GetData(DataFormats.FileDrop);
-                        this.AddFiles(dataObject, false);
+                        string[] files = (string[])Clipboard.GetData(DataFormats.FileDrop);
+                        this.AddFiles(files, false);
                     }
                 }
             }
@@ -1512,9 +1512,9 @@ namespace PdfSplitAndMergeWPF.ViewModel
                         int count = tif.GetFrameCount(System.Drawing.Imaging.FrameDimension.Page);
                         for (int idx = 0; idx < count; idx++)
                         {
-                            TiffImageModel TiffMImageage = new TiffImageModel(filename, idx, count);
-                            TiffMImageage.IsSelected = true;
-                            this.Images.Add(TiffMImageage);
+                            TiffImageModel tiffPage = new TiffImageModel(filename, idx, count);
+                            tiffPage.IsSelected = true;
+                            this.Images.Add(tiffPage);
                             this.ImagesSelectedIndex = this.Images.Count - 1;
                         }
                     }
@@ -1551,9 +1551,9 @@ namespace PdfSplitAndMergeWPF.ViewModel
 
         private void DeselectAll()
         {
-            foreach (ImageModel Image in this.Images)
+            foreach (ImageModel image in this.Images)
             {
-                Image.IsSelected = false;
+                image.IsSelected = false;
             }
         }
 
@@ -1621,10 +1621,10 @@ namespace PdfSplitAndMergeWPF.ViewModel
             if (document != null)
             {
                 // Lookup is by reference, so only an instance already in Images is affected.
-                IEnumerable<ImageModel> temp = this.Images.Where(doc => doc == document);
-                if (temp.Count() > 0)
+                IEnumerable<ImageModel> matches = this.Images.Where(doc => doc == document);
+                if (matches.Count() > 0)
                 {
-                    temp.First().IsSelected = isSelected;
+                    matches.First().IsSelected = isSelected;
                 }
             }
             this.NotifyPropertyChanged("ImagesSelectedIndex");
@@ -1772,14 +1772,14 @@ namespace PdfSplitAndMergeWPF.ViewModel
                         }
                         previewTimer = new System.Windows.Threading.DispatcherTimer();
                         previewTimer.Interval = TimeSpan.FromMilliseconds(5000);
-                        previewTimer.Tick += new EventHandler(timer_Elapsed);
+                        previewTimer.Tick += new EventHandler(previewTimer_Tick);
                         previewTimer.Start();
                     }
                 }
             }                        
         }
 
-        void timer_Elapsed(object sender, EventArgs e)
+        void previewTimer_Tick(object sender, EventArgs e)
         {
             System.Windows.Threading.DispatcherTimer timer = (System.Windows.Threading.DispatcherTimer)sender;
             timer.Stop();
