@@ -467,10 +467,10 @@ namespace PdfSplitAndMergeWPF.BL
                 {
                     // Text rendering is done on the UI thread because the renderer may use WPF
                     // objects. Invoke is blocking, so dib is updated before the save.
-                    Application.Current.Dispatcher.Invoke((Action)(() =>
+                    Application.Current.Dispatcher.Invoke(() =>
                         {
                             dib = ProcessApplyTextOverlay(dib, destFilename, finalWidth, finalHeight);
-                        }));
+                        });
                 }
                 else
                 {
@@ -854,8 +854,7 @@ namespace PdfSplitAndMergeWPF.BL
             }
 
             var size = GeometricAlgorithms.EquallyTransformLargerRectIntoSmallerRect(new System.Drawing.Size(destWidth, destHeight), new System.Drawing.Size(watermarkWidth, watermarkHeight));
-            watermark = ReplaceBitmap(watermark, FreeImage.Rescale(watermark, size.Width, size.Height, FREE_IMAGE_FILTER.FILTER_BICUBIC));
-            return watermark;
+            return ReplaceBitmap(watermark, FreeImage.Rescale(watermark, size.Width, size.Height, FREE_IMAGE_FILTER.FILTER_BICUBIC));
         }
 
         /// <summary>

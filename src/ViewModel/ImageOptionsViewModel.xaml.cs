@@ -57,9 +57,9 @@ namespace PdfSplitAndMergeWPF.ViewModel
 
         public ImageOptionsViewModel()
         {
-            // 6 is the starting PNG compression number until settings or a file supply another.
-            // SelectedPngCompression is left unset here.
-            PngCompression = 6;
+            // Default compression is the starting PNG compression until settings or a file supply
+            // another. SelectedPngCompression is left unset here.
+            PngCompression = (int)Enum.PngCompression.DefaultCompression;
             PngCompressions = PngCompressionWithTranslation.GetAllValues();
             HorizontalAlignments = HorizontalAlignmentWithTranslation.GetAllValues();
             VerticalAlignments = VerticalAlignmentWithTranslation.GetAllValues();
@@ -956,8 +956,7 @@ namespace PdfSplitAndMergeWPF.ViewModel
                 // byte 127. 100 gives 254.99, which truncates to 254, not 255. All four channels
                 // get the same value, so only alpha matters to an opacity mask.
                 var color = (byte)(WatermarkOpacity * (double)2.55f);
-                var returnColor = System.Windows.Media.Color.FromArgb(color, color, color, color);
-                return returnColor;
+                return System.Windows.Media.Color.FromArgb(color, color, color, color);
             }
         }
 
@@ -1103,8 +1102,7 @@ namespace PdfSplitAndMergeWPF.ViewModel
                 // The float literal widened to double is just under 2.55, and the byte cast
                 // truncates rather than rounds.
                 var color = (byte)(TextOpacity * (double)2.55f);
-                var returnColor = System.Windows.Media.Color.FromArgb(color, color, color, color);
-                return returnColor;
+                return System.Windows.Media.Color.FromArgb(color, color, color, color);
             }
         }
 

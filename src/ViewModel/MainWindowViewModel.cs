@@ -138,7 +138,7 @@ namespace PdfSplitAndMergeWPF.ViewModel
         private void Init()
         {
             this.MainWindowTitle = Resources.Strings.ApplicationName;
-            this.ParentHandle = new IntPtr(0);
+            this.ParentHandle = IntPtr.Zero;
             this.Images = new SafeObservable<ImageModel>();
 
             this.CurrentView = Enumerations.EView.PageView;
@@ -149,7 +149,7 @@ namespace PdfSplitAndMergeWPF.ViewModel
             ImageOptionsViewModel.LoadFromSettings(settings);
             this.AdjustJpegQuality = settings.AdjustJpegQuality;
             
-            RotationAngle = (int)settings.RotationAngle;
+            RotationAngle = settings.RotationAngle;
             RotationIsChecked = settings.RotationIsChecked;
             // The stored rotation type integer maps 0 to 90, 1 to 180, 2 to 270 and 3 to free
             // rotation; unknown values fall back to 90 degrees.
@@ -646,7 +646,7 @@ namespace PdfSplitAndMergeWPF.ViewModel
             this.ImageOptionsViewModel.LoadFromSettings(PdfSplitAndMergeWPF.Properties.Settings.Default);
 
             
-            this.RotationAngle = (int)PdfSplitAndMergeWPF.Properties.Settings.Default.RotationAngle;
+            this.RotationAngle = PdfSplitAndMergeWPF.Properties.Settings.Default.RotationAngle;
             this.RotationIsChecked = PdfSplitAndMergeWPF.Properties.Settings.Default.RotationIsChecked;
             // Rotation type is reset directly to 90 degrees rather than being read from the
             // settings.
@@ -1639,8 +1639,7 @@ namespace PdfSplitAndMergeWPF.ViewModel
             get
             {
                 // This is a lazy query; every enumeration re-reads the current IsSelected flags.
-                IEnumerable<ImageModel> selectedImages = this.Images.Where(doc => doc.IsSelected);
-                return selectedImages;
+                return this.Images.Where(doc => doc.IsSelected);
             }
         }
 
@@ -2073,11 +2072,8 @@ namespace PdfSplitAndMergeWPF.ViewModel
                 if (filename.Contains("{") &&
                     filename.Contains("}"))
                 {
-                    int width, height;
-                    width = image.ImageSize.Width;
-                    height = image.ImageSize.Height;
-                    filename = filename.Replace(Resources.Definitions.WidthPlaceholder, width.ToString());
-                    filename = filename.Replace(Resources.Definitions.HeightPlaceholder, height.ToString());
+                    filename = filename.Replace(Resources.Definitions.WidthPlaceholder, image.ImageSize.Width.ToString());
+                    filename = filename.Replace(Resources.Definitions.HeightPlaceholder, image.ImageSize.Height.ToString());
                 }
                 // Underscores are doubled so that a WPF label shows them literally instead of
                 // treating the first one as an access-key marker. For example, a_b.jpg is
